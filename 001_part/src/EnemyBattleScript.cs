@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// No members; adding it to an object adds no behaviour.
+/// </summary>
+public class EnemyBattleScript : MonoBehaviour
+{
+
+}
