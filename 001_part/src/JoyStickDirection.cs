@@ -1,0 +1,4 @@
+public enum JoyStickDirection
+{
+	None, Up, Down, Left, Right
+}

@@ -1,0 +1,4 @@
+public enum LWFAnimationClipType
+{
+	Loop, PlayOnce, Stop, DelayStart
+}
