@@ -18,4 +18,9 @@ public class BattleController : MonoBehaviour
         get{return sharedInstance;}
     }
 
+    void Awake()
+    {
+        sharedInstance = this;
+    }
+
 }
