@@ -86,9 +86,9 @@ public class LineRendererScript : MonoBehaviour {
 
     public JoyStickDirection GetDirection()
     {
-        // Runs from the newest point to the oldest; once a fade completes, all points match,
+        // Runs from the oldest point to the newest; once a fade completes, all points match,
         // giving zero and so Up.
-        Vector3 tmp = touchRendererLocation[RENDER_COUNT - 1] - touchRendererLocation[0];
+        Vector3 tmp = touchRendererLocation[0] - touchRendererLocation[RENDER_COUNT - 1];
         if (tmp == Vector3.zero)
         {
             return JoyStickDirection.Up;
