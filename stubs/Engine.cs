@@ -218,7 +218,7 @@ namespace UnityEngine
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-		public static int frameCount { get; private set; }
+		static int frameCount;
 
 		// Runs one frame of deltaTime seconds.
 		public static void RunFrame(float deltaTime)

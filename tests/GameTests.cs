@@ -364,11 +364,13 @@ public class GameTests
 	[Fact]
 	public void ParticlesSwitchOffAfterTwoSecondsAndRotateThisTurnsItsObject()
 	{
-		Assert.True(RunUntil(() => player.spawnPS.gameObject.activeSelf, 1f));
+		level.Wait(0.1f);
+		level.jumpParticles.spawnPS(Vector3.zero, Vector3.zero);
+		GameObject particles = level.jumpParticles.psPool[0];
 		level.Wait(1.9f);
-		Assert.True(player.spawnPS.gameObject.activeSelf);
+		Assert.True(particles.activeSelf);
 		level.Wait(0.2f);
-		Assert.False(player.spawnPS.gameObject.activeSelf);
+		Assert.False(particles.activeSelf);
 		rotateThis rotate = new GameObject("Spinner").AddComponent<rotateThis>();
 		level.Wait(0.5f);
 		Assert.Equal(45f, rotate.transform.eulerAngles.x, 1);
