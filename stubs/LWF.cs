@@ -32,12 +32,6 @@ namespace LWF
 	{
 		public Movie rootMovie = new Movie();
 		public float tick = 1f / 30f;
-		public byte[] data;
-
-		public LWF(byte[] data)
-		{
-			this.data = data;
-		}
 
 		public void FitForHeight(float height)
 		{
@@ -71,7 +65,7 @@ public class LWFObject : MonoBehaviour
 			Debug.LogError("LWF: can't load <" + path + ">");
 			return;
 		}
-		lwf = new LWF.LWF(asset.bytes);
+		lwf = new LWF.LWF();
 		callUpdate = true;
 	}
 
