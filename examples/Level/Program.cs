@@ -138,7 +138,8 @@ public class Level
 	// Runs frames of 1/60 s for the given time.
 	public void Wait(float seconds)
 	{
-		for (int i = 0; i < Mathf.FloorToInt(seconds / FrameTime + 0.5f); i++)
+		int frames = Mathf.FloorToInt(seconds / FrameTime + 0.5f);
+		for (int i = 0; i < frames; i++)
 		{
 			Frame();
 		}
