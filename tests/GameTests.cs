@@ -303,13 +303,16 @@ public class GameTests
 	}
 
 	[Fact]
-	public void TapsHitTheVulnerableEnemyAndAnIdleEnemyAttacks()
+	public void TapsAndASwipeHitTheVulnerableEnemyOnceEachAndAnIdleEnemyAttacks()
 	{
 		StartFight();
 		Assert.Equal(0.95f, enemy.HP, 3);
 		level.Tap();
 		level.Tap();
 		Assert.Equal(0.85f, enemy.HP, 3);
+		level.Swipe(JoyStickDirection.Up);
+		level.Wait(0.05f);
+		Assert.Equal(0.8f, enemy.HP, 3);
 		Assert.True(RunUntil(() => enemy.state == EnemyScript.State.Attacking, 1f));
 		Assert.True(RunUntil(() => enemy.state == EnemyScript.State.Vulnerable, 1f));
 		Assert.Matches("player Fight .* animations HitTop, HitTop", log.ToString());

@@ -685,7 +685,7 @@ public class Player : MonoBehaviour
 				else if (Input.GetKeyDown(KeyCode.B) || tapped || Input.GetKeyDown(KeyCode.UpArrow) || swipeUp || 
 					Input.GetKeyDown(KeyCode.RightArrow) || swipeRight || Input.GetKeyDown(KeyCode.DownArrow) || swipeDown || Input.GetKeyDown(KeyCode.LeftArrow) || swipeLeft)
 				{
-					tapped = false;
+					ResetSwipes();
 					IdleTimer = maxIdleTime;
 					
 					if(timeInEnemyState > enemyScript.EnemyBlockTimer)
@@ -758,7 +758,7 @@ public class Player : MonoBehaviour
 					
 					if(Input.GetKeyDown(KeyCode.B) || tapped || Input.GetKeyDown(KeyCode.UpArrow) || swipeUp)
 					{
-						tapped = false;
+						ResetSwipes();
 						enemyScript.state = EnemyScript.State.CounterAttack;
 					}
 				}
@@ -804,7 +804,7 @@ public class Player : MonoBehaviour
 				}
 				else if(Input.GetKeyDown(KeyCode.B) || tapped || Input.GetKeyDown(KeyCode.UpArrow) || swipeUp)
 				{
-					tapped = false;
+					ResetSwipes();
 					int rand = Random.Range(1,6);
 					string randString = rand.ToString();
 					playerLwf.PlayAnimation("Attack0"+randString, LWFAnimationClipType.PlayOnce);
