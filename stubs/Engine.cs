@@ -247,9 +247,11 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
-		// Empties the world, as loading another scene does.
+		// Empties the world, as loading another scene does: each awake behaviour gets OnDestroy.
 		public static void Clear()
 		{
+			foreach (MonoBehaviour behaviour in All<MonoBehaviour>().Where(b => b.awoken))
+				Call(behaviour, "OnDestroy");
 			objects.Clear();
 			coroutines.Clear();
 			touching.Clear();

@@ -79,6 +79,7 @@ public class AnimationTests
 		Assert.Equal("Jump", sprite.currentAnimation);
 		Assert.Equal(9, sprite.currentFrame);
 		Assert.Equal("Walk", sprite.defaultAnimation);
+		Assert.True(Sprite("Anim", WalkAndJump).useAdditionalColor);
 	}
 
 	[Fact]

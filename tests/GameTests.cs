@@ -124,7 +124,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void TouchHeldPastTapTimeGivesNoTapAndALongSwipeGivesOneSwipe()
+	public void TouchHeldPastTapTimeGivesNoTapAndALongOrSlowSwipeGivesOneSwipe()
 	{
 		Assert.Empty(Gestures(() =>
 		{
@@ -145,6 +145,16 @@ public class GameTests
 			for (int i = 1; i <= 20; i++)
 			{
 				Input.AddTouch(new Touch(2, new Vector2(100f + 40f * i, 100f), TouchPhase.Moved));
+				level.Wait(Level.FrameTime);
+			}
+		}));
+		Assert.Equal(new[] { "Up" }, Gestures(() =>
+		{
+			Input.AddTouch(new Touch(3, new Vector2(100f, 100f), TouchPhase.Began));
+			level.Wait(Level.FrameTime);
+			for (int i = 1; i <= 20; i++)
+			{
+				Input.AddTouch(new Touch(3, new Vector2(100f, 100f + 10f * i), TouchPhase.Moved));
 				level.Wait(Level.FrameTime);
 			}
 		}));

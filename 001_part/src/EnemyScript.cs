@@ -18,6 +18,7 @@ public class EnemyScript : MonoBehaviour
     public BoxCollider2D obstacle;
     public Color DefaultColor = Color.white;
     private Vector3 HealthVec;
+    private float StartHP;
     public BoxCollider2D enemyCollider;
     public EnemyScript.State state;
     public EnemyScript.State prevState;
@@ -30,6 +31,7 @@ public class EnemyScript : MonoBehaviour
         // HP takes the bar's x scale, so HP and bar width share one unit.
         HealthVec = HealthBar.gameObject.transform.localScale;
         HP = HealthVec.x;
+        StartHP = HP;
         EnemyBlockTimer = 1.4f;
         EnemyCounterTimer = 1.4f;
         HealthRendererColor = new Color(1f, 1f, 1f);
@@ -39,9 +41,10 @@ public class EnemyScript : MonoBehaviour
     {
         if (Player.playerDead)
         {
-            // Runs every frame while the player is dead. HP resets to 1, but the bar keeps its
-            // scale until the next applyDamage.
-            HP = 1f;
+            // Runs every frame while the player is dead. HP and the bar go back to their start.
+            HP = StartHP;
+            HealthVec.x = HP;
+            HealthBar.transform.localScale = HealthVec;
 
             EnemyLwf.PlayAnimation("Idle", LWFAnimationClipType.Loop, 0);
             obstacle.enabled = true;

@@ -245,7 +245,8 @@ public class GHTool : MonoBehaviour
 		if (rValue < 0.0) {
 			isNeg = true;
 			rValue = -1.0 * rValue;
-		} else if (rValue < 1.0) {
+		}
+		if (rValue < 1.0) {
 			return "0";
 		}
 		
@@ -256,7 +257,7 @@ public class GHTool : MonoBehaviour
 		// Validate getting an error
 		if (Double.IsNaN (rValue)) {
 			return "???";
-		} else if (Double.IsNegativeInfinity (rValue)) {
+		} else if (Double.IsNegativeInfinity (iValue)) {
 			return "&&&";
 		} else if (Double.IsPositiveInfinity (rValue)) {
 			return "***";
@@ -323,6 +324,7 @@ public class GHTool : MonoBehaviour
 			{
 				if (tempRow[i].Equals(string.Empty))
 				{
+					currentString = currentString + ",";
 					continue;
 				}
 				
@@ -595,13 +597,13 @@ public class GHTool : MonoBehaviour
 		// 1h15m
 		TimeSpan t = TimeSpan.FromSeconds(iTime); 
 		string rString;
-		if (t.Hours < 1)
+		if (t.TotalHours < 1)
 		{
 			rString = string.Format("{0}m", t.Minutes);
 		}
 		else
 		{
-			rString = string.Format("{0}h", t.Hours);
+			rString = string.Format("{0}h", (int)t.TotalHours);
 			if (t.Minutes > 0)
 			{
 				rString += string.Format("{0}m", t.Minutes);

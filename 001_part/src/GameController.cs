@@ -81,7 +81,7 @@ public class GameController : MonoBehaviour
         currentTouchUpdate = (currentTouchUpdate + 1) % numTouchUpdates;
 
         // swipe handler
-        float dx = Vector3.Distance(touchPosistions[currentTouchUpdate], touchPosistions[(currentTouchUpdate + 1) % numTouchUpdates]);
+        float dx = Vector3.Distance(touchPosistions[currentTouchUpdate], posiitonInWorld);
         // Only TouchBegan clears isSwiping, so each touch gives at most one swipe; a swipe also
         // cancels the tap.
         if ((dx >= GHConst.SWIPE_DISTANCE) && !isSwiping)
@@ -89,7 +89,7 @@ public class GameController : MonoBehaviour
             isSwiping = true;
             isTapping = false;
 
-            SwipeAction(touchPosistions[(currentTouchUpdate + 1) % numTouchUpdates], posiitonInWorld);
+            SwipeAction(touchPosistions[currentTouchUpdate], posiitonInWorld);
         }
 
         // tap handler

@@ -91,7 +91,7 @@ public class InputController : MonoBehaviour
             int nIndex = touch.fingerId;
             Vector3 newPosition = touch.position;
 
-            if (touch.phase == TouchPhase.Began)
+            if (touch.phase == TouchPhase.Began && nIndex < touchBeginPositions.Length)
             {
                 touchBeginPositions[nIndex] = newPosition;
                 TouchBegan(nIndex, newPosition);

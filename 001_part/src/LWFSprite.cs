@@ -32,6 +32,7 @@ public class LWFSprite : LWFObject
 	// animation info
 	protected static Dictionary<string, Dictionary<string, LWFAnimationInfo>> allAnimations = new Dictionary<string, Dictionary<string, LWFAnimationInfo>>();
 	protected static HashSet<string> allLoadedFlags = new HashSet<string>();
+	protected static HashSet<string> allAdditionalColorFlags = new HashSet<string>();
 	
 	public Queue<LWFAnimationClip> animationQueue = new Queue<LWFAnimationClip>();
 	protected float playSpeed = 1f; // current animation play speed
@@ -327,6 +328,7 @@ public class LWFSprite : LWFObject
 		// already loaded, don't reload it
 		if (allLoadedFlags.Contains(flagsPath))
 		{
+			useAdditionalColor |= allAdditionalColorFlags.Contains(flagsPath);
 			return;
 		}
 		
@@ -360,6 +362,7 @@ public class LWFSprite : LWFObject
 			if (animName == "ADDITIONALCOLORS")
 			{
 				useAdditionalColor = true;
+				allAdditionalColorFlags.Add(flagsPath);
 				continue;
 			}
 			else

@@ -88,6 +88,12 @@ public class Player : MonoBehaviour
 		GameController.SwipeDelegate += Swipe;								//grab a reference to the Swipe function in game controller
     }
 	
+	void OnDestroy()
+	{
+		GameController.TapDelegate -= Tap;
+		GameController.SwipeDelegate -= Swipe;
+	}
+	
 	//updates the completedAnim string, used to check for completed animations during animation specific states.
 	void animComplete(string a)
 	{
@@ -596,7 +602,7 @@ public class Player : MonoBehaviour
 			state = State.Fall;
 			NextState();
 		}
-		else if((dirX == 1 && controller.collisions.right) || (dirX == -1 && controller.collisions.left) && ((dirX == 1 && !(Input.GetKeyDown(KeyCode.RightArrow) || swipeRight)) || (dirX == -1 && !(Input.GetKeyDown(KeyCode.LeftArrow) || swipeLeft))))
+		else if(((dirX == 1 && controller.collisions.right) || (dirX == -1 && controller.collisions.left)) && ((dirX == 1 && !(Input.GetKeyDown(KeyCode.RightArrow) || swipeRight)) || (dirX == -1 && !(Input.GetKeyDown(KeyCode.LeftArrow) || swipeLeft))))
 		{
 			swipeRight = false; swipeLeft = false;
 			dashFX.startColor = Color.clear;
