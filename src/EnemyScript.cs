@@ -101,10 +101,10 @@ public class EnemyScript : MonoBehaviour
         return false;
     }
 
-    private void animComplete(string a)
+    private void animComplete(string anim)
     {
-        completedAnim = a;
-        if (this.state == EnemyScript.State.Explode && a == "Finisher01")
+        completedAnim = anim;
+        if (this.state == EnemyScript.State.Explode && anim == "Finisher01")
         {
         }
     }

@@ -351,11 +351,11 @@ public class GHTool : MonoBehaviour
 	}
 	
 	// Reflection code to parse a string into your enum type.
-	public static object GetEnum(Type enumType,string value1)
+	public static object GetEnum(Type enumType,string value)
 	{
-		if (Enum.IsDefined(enumType,value1))
+		if (Enum.IsDefined(enumType,value))
 		{
-			return Enum.Parse(enumType,value1);
+			return Enum.Parse(enumType,value);
 		}
 		return null;
 	}

@@ -23,7 +23,7 @@ public class GameController : MonoBehaviour
     /// Ring of the last numTouchUpdates world positions, shared by every finger because the touch
     /// index is never read.
     /// </summary>
-    private Vector3[] touchPosistions;
+    private Vector3[] touchPositions;
     private int numTouchUpdates = 5;
 
     private float currentTapTime;
@@ -40,7 +40,7 @@ public class GameController : MonoBehaviour
     void Awake()
     {
         sharedInstance = this;
-        touchPosistions = new Vector3[numTouchUpdates];
+        touchPositions = new Vector3[numTouchUpdates];
 
     }
 
@@ -50,7 +50,7 @@ public class GameController : MonoBehaviour
         // size 5, aspect 1.5 and width 1500px, x 750 becomes 7.5.
         float x = iTouchPosition.x / this.mainCamera.pixelWidth * (this.mainCamera.orthographicSize * 2f * this.mainCamera.aspect);
         float y = iTouchPosition.y / this.mainCamera.pixelHeight * (this.mainCamera.orthographicSize * 2f);
-        Vector3 posiitonInWorld = new Vector3(x, y);
+        Vector3 positionInWorld = new Vector3(x, y);
 		
         currentTouchUpdate = 0;
 		
@@ -59,7 +59,7 @@ public class GameController : MonoBehaviour
         for (int i = 0; i < numTouchUpdates; i++)
         {
 
-            touchPosistions[i] = posiitonInWorld;
+            touchPositions[i] = positionInWorld;
         }
 
         isTapping = true;
@@ -73,15 +73,15 @@ public class GameController : MonoBehaviour
     {
         float x = iTouchCurrent.x / this.mainCamera.pixelWidth * (this.mainCamera.orthographicSize * 2f * this.mainCamera.aspect);
         float y = iTouchCurrent.y / this.mainCamera.pixelHeight * (this.mainCamera.orthographicSize * 2f);
-        Vector3 posiitonInWorld = new Vector3(x, y);
-        touchPosistions[currentTouchUpdate] = posiitonInWorld;
+        Vector3 positionInWorld = new Vector3(x, y);
+        touchPositions[currentTouchUpdate] = positionInWorld;
 
         // After this step currentTouchUpdate indexes the oldest sample, and the next slot holds
         // the second oldest.
         currentTouchUpdate = (currentTouchUpdate + 1) % numTouchUpdates;
 
         // swipe handler
-        float dx = Vector3.Distance(touchPosistions[currentTouchUpdate], posiitonInWorld);
+        float dx = Vector3.Distance(touchPositions[currentTouchUpdate], positionInWorld);
         // Only TouchBegan clears isSwiping, so each touch gives at most one swipe; a swipe also
         // cancels the tap.
         if ((dx >= GHConst.SWIPE_DISTANCE) && !isSwiping)
@@ -89,7 +89,7 @@ public class GameController : MonoBehaviour
             isSwiping = true;
             isTapping = false;
 
-            SwipeAction(touchPosistions[currentTouchUpdate], posiitonInWorld);
+            SwipeAction(touchPositions[currentTouchUpdate], positionInWorld);
         }
 
         // tap handler
@@ -114,25 +114,25 @@ public class GameController : MonoBehaviour
     {
         float x = iTouchCurrent.x / this.mainCamera.pixelWidth * (this.mainCamera.orthographicSize * 2f * this.mainCamera.aspect);
         float y = iTouchCurrent.y / this.mainCamera.pixelHeight * (this.mainCamera.orthographicSize * 2f);
-        Vector3 posiitonInWorld = new Vector3(x, y);
+        Vector3 positionInWorld = new Vector3(x, y);
 
         if (isTapping)
         {
-            TapAction(posiitonInWorld);
+            TapAction(positionInWorld);
         }
 
 
     }
 
-    void SwipeAction(Vector3 iStartPostion, Vector3 iCurrentPostion)
+    void SwipeAction(Vector3 iStartPosition, Vector3 iCurrentPosition)
     {
         if (SwipeDelegate != null)
         {
-            SwipeDelegate(InputController.SwipeToDirection(iStartPostion, iCurrentPostion));
+            SwipeDelegate(InputController.SwipeToDirection(iStartPosition, iCurrentPosition));
         }
     }
 
-    void TapAction(Vector3 iCurrentPostion)
+    void TapAction(Vector3 iCurrentPosition)
     {
         if (TapDelegate != null)
         {

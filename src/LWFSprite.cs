@@ -648,7 +648,7 @@ public class LWFSprite : LWFObject
 		return Vector3.zero;
 	}
 	
-	public Vector3 GetTrackeItemRotation()
+	public Vector3 GetTrackedItemRotation()
 	{
 		if (trackObject)
 		{

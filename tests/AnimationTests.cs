@@ -136,7 +136,7 @@ public class AnimationTests
 		sprite.PlayAnimation("Walk", LWFAnimationClipType.Stop, 1);
 		Frames(1);
 		Assert.Equal(new Vector3(0.5f, 2f, 0f), sprite.GetTrackedItemPosition());
-		Assert.Equal(180f, sprite.GetTrackeItemRotation().z, 3);
+		Assert.Equal(180f, sprite.GetTrackedItemRotation().z, 3);
 		sprite.SetAnimationFrame(2);
 		Assert.Equal(Vector3.zero, sprite.GetTrackedItemPosition());
 	}
