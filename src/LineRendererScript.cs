@@ -88,21 +88,21 @@ public class LineRendererScript : MonoBehaviour {
     {
         // Runs from the oldest point to the newest; once a fade completes, all points match,
         // giving zero and so Up.
-        Vector3 tmp = touchRendererLocation[0] - touchRendererLocation[RENDER_COUNT - 1];
-        if (tmp == Vector3.zero)
+        Vector3 delta = touchRendererLocation[0] - touchRendererLocation[RENDER_COUNT - 1];
+        if (delta == Vector3.zero)
         {
             return JoyStickDirection.Up;
         }
         // Angle from horizontal, 0 to 90 degrees; x of 0 gives 90. Only above 45 counts as
         // vertical, so exactly 45 is horizontal.
-        float rad = Mathf.Abs(180 / Mathf.PI * Mathf.Atan(tmp.y / tmp.x));
-        if (tmp.y > 0)
+        float angle = Mathf.Abs(Mathf.Rad2Deg * Mathf.Atan(delta.y / delta.x));
+        if (delta.y > 0)
         {
-            if (rad > 45)
+            if (angle > 45)
             {
                 return JoyStickDirection.Up;
             }
-            if (tmp.x < 0)
+            if (delta.x < 0)
             {
                 return JoyStickDirection.Left;
             }
@@ -110,11 +110,11 @@ public class LineRendererScript : MonoBehaviour {
         }
         else
         {
-            if (rad > 45)
+            if (angle > 45)
             {
                 return JoyStickDirection.Down;
             }
-            if (tmp.x < 0)
+            if (delta.x < 0)
             {
                 return JoyStickDirection.Left;
             }
