@@ -95,9 +95,9 @@ public class Player : MonoBehaviour
 	}
 	
 	//updates the completedAnim string, used to check for completed animations during animation specific states.
-	void animComplete(string a)
+	void animComplete(string anim)
 	{
-		completedAnim = a;
+		completedAnim = anim;
 	}
 
 	//Updates the state machine to track the player handlePlayerState
@@ -246,7 +246,7 @@ public class Player : MonoBehaviour
 
 		if(firstTimeInState)
 		{
-			if((controller.collisions.belowTag == "Floor_Right" && dirX == -1) || (controller.collisions.belowTag == "Floor_Left" && dirX == 1))
+			if((controller.collisions.belowTag == GHConst.TAG_FLOOR_RIGHT && dirX == -1) || (controller.collisions.belowTag == GHConst.TAG_FLOOR_LEFT && dirX == 1))
 			{
 				dirX = -dirX;
 				state = State.Turn;
@@ -306,7 +306,7 @@ public class Player : MonoBehaviour
 			state = State.Fall;
 			NextState();
 		}
-		else if((controller.collisions.belowTag == "Floor_Right" && dirX == -1) || (controller.collisions.belowTag == "Floor_Left" && dirX == 1))
+		else if((controller.collisions.belowTag == GHConst.TAG_FLOOR_RIGHT && dirX == -1) || (controller.collisions.belowTag == GHConst.TAG_FLOOR_LEFT && dirX == 1))
 		{
 			state = State.Turn;
 			dirX = -dirX;
@@ -501,7 +501,7 @@ public class Player : MonoBehaviour
 
 		if(firstTimeInState)
 		{
-			if((controller.collisions.belowTag == "Floor_Right" && dirX == -1) || (controller.collisions.belowTag == "Floor_Left" && dirX == 1))
+			if((controller.collisions.belowTag == GHConst.TAG_FLOOR_RIGHT && dirX == -1) || (controller.collisions.belowTag == GHConst.TAG_FLOOR_LEFT && dirX == 1))
 			{
 				dirX = -dirX;
 			}
@@ -702,9 +702,8 @@ public class Player : MonoBehaviour
 					{
 						enemyScript.applyDamage(0.05f);
 						int rand = Random.Range(1,6);
-						string randString = rand.ToString();
-						playerLwf.PlayAnimation("Attack0"+randString, LWFAnimationClipType.PlayOnce);
-						enemyScript.setAnim("Attack0"+randString,LWFAnimationClipType.PlayOnce);
+						playerLwf.PlayAnimation("Attack0"+rand, LWFAnimationClipType.PlayOnce);
+						enemyScript.setAnim("Attack0"+rand,LWFAnimationClipType.PlayOnce);
 					}
 				}
 				
@@ -812,8 +811,7 @@ public class Player : MonoBehaviour
 				{
 					ResetSwipes();
 					int rand = Random.Range(1,6);
-					string randString = rand.ToString();
-					playerLwf.PlayAnimation("Attack0"+randString, LWFAnimationClipType.PlayOnce);
+					playerLwf.PlayAnimation("Attack0"+rand, LWFAnimationClipType.PlayOnce);
 				}
 				
 				if(Input.GetKeyDown(KeyCode.RightArrow) || Swiped(JoyStickDirection.Right))
@@ -941,7 +939,7 @@ public class Player : MonoBehaviour
 	//Handling collisions with triggers
 	void OnTriggerEnter2D(Collider2D iCollider)
 	{
-		if(iCollider.tag == "Obstacle" && state != State.Dead)
+		if(iCollider.tag == GHConst.TAG_OBSTACLE && state != State.Dead)
 		{
 			state = State.Dead;
 			NextState();
