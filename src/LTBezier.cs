@@ -43,7 +43,7 @@ public class LTBezier {
 		int high = (int)len;
 		int index = 0;
 		while (low < high) {
-			index = low + ((int)((float)(high-low)/2.0f)|0);
+			index = low + (high-low)/2;
 			if(arcLengths[index] < targetLength) {
 				low = index + 1;
 			}else{

@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The game's jobs on the level that examples/Level builds, input fed through the stand-in's Input.
+// The game on the level that examples/Level builds, input fed through the stand-in's Input.
 public class GameTests
 {
 	StringWriter log = new StringWriter();
